@@ -1,4 +1,4 @@
-using Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.Wrapper;
+using SetAllParameterWrapper = Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.Wrapper.SetAllParameterWrapper;
 using System;
 using System.Collections.Generic;
 

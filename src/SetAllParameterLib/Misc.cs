@@ -157,6 +157,8 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
 
         public static readonly int MAX_SEND_ITEM = 32;
         public static readonly uint SUCCEED = 0;
+        public static readonly uint Zero = 0;
+        public static readonly uint NO_ERROR = 0;
         public static readonly int COMMODE_NORMAL = 0;
         public static readonly int USAGE_TP_INIT = 0x01;
         public static readonly int USAGE_TP_FIXED = 0x02;

@@ -6,13 +6,6 @@ using Welbetor.IA.iPCS.Platform.Infra.Common;
 namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
 {
     /// <summary>
-    /// Describe definition of sychronizing delegate. Hope to remove some parameter.(not suitable)
-    /// </summary>
-    /// <param name="sender"></param>
-    /// <param name="eventArguments"></param>
-    public delegate void DisplayUpdateEventHandler(object sender, UpdateMessageCommand eventArguments);
-
-    /// <summary>
     /// Take charge of outputting message
     /// </summary>
     class OutputMessageWriter
@@ -135,7 +128,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
         /// <param name="messageType">Define the source info type.</param>
         /// <param name="additionalMessageFields">Additional source info.</param>
         /// <returns>Succeed or Not.</returns>
-        public bool AppendOutputMessage(OutputMessageType messageType, string[] additionalMessageFields)
+        public bool AppendOutputMessage(OutputMessageType messageType, params string[] additionalMessageFields)
         {
             string format = null;
             string[] messageFields = null;

@@ -20,7 +20,7 @@ using Welbetor.IA.iPCS.ChronusENG.Services.Engineered;
 using Welbetor.IA.iPCS.ChronusENG.Services.Engineered.TuningParameter;
 using Welbetor.IA.iPCS.ChronusENG.Services.Revision;
 using Welbetor.IA.iPCS.ChronusENG.Services.Urp_;
-using Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.Wrapper;
+using SetAllParameterWrapper = Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.Wrapper.SetAllParameterWrapper;
 using Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterResource;
 using Welbetor.IA.iPCS.Platform.Infra.Common;
 

@@ -3,6 +3,7 @@ using System.Threading;
 using System.Diagnostics;
 using Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.Wrapper.SetAllParameterWrapper;
 using Welbetor.IA.iPCS.Platform.Infra.Common;
+using Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterResource;
 
 namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
 {

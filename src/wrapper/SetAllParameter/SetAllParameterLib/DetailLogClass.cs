@@ -159,7 +159,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
             return true;
         }
 
-        public bool AppendRecord(RecordType type, string[] recordFields)
+        public bool AppendRecord(RecordType type, params string[] recordFields)
         {
             if (!inService)
             {

@@ -190,7 +190,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
             // Clear progress bar
             Thread.Sleep((int)Misc.WAIT_TIME_PROGRESS);
             this.NotifyProgress(FCSs, string.Empty, ProgressStatus.Inital);
-            this.NotifyUpdate(this, new UpdateStatusCommand((bCanceledFlag ? Status.Stopped : Status.Complete)));
+            this.NotifyUpdate(this, new UpdateStatusCommand((bCanceledFlag ? Status.Cancelled : Status.Finish)));
         }
 
 
@@ -384,7 +384,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
         private uint CheckStationWritePermission(string fcsName, ref bool hasRight) {
             uint retVal = 0;
 
-            retVal = ExecuteHandler.GetInstance().GetFcsAccessRight(fcsName, out hasRight);
+            retVal = ExecuteHandler.GetInstance().GetFcsAccessRight(fcsName, ref hasRight);
             if (retVal == (uint)ErrorCode.Successful) {
 
                 // Check project user right
