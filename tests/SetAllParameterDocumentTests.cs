@@ -108,7 +108,7 @@ namespace SetAllParameter.Tests
             Assert.True(LaunchTpSaveToolHandler.GetInstance().NeedStartTpSaveTool);
             LaunchTpSaveToolHandler.GetInstance().LaunchTpSaveTool(Sample.VpProject);
 
-            for (int i = 0; i < 100 && !File.Exists(toolLog); i++)
+            for (int i = 0; i < 100 && !(File.Exists(toolLog) && File.ReadAllText(toolLog).EndsWith("\n")); i++)
             {
                 Thread.Sleep(100);
             }
