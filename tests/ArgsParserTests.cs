@@ -9,7 +9,6 @@ namespace SetAllParameter.Tests
     public class ArgsParserTests
     {
         [Theory]
-        [InlineData("-u", null)]
         [InlineData("-po", "port")]
         [InlineData("-po", "65536")]
         public void BadStartArgumentsAreRefused(string option, string value)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -14,6 +15,8 @@ namespace SetAllParameter.Tests
         public void ProgramSetsTheChosenFcsAndExits()
         {
             Sample.ResetFcs("FCS0101");
+            string toolLog = Sample.ProjectFile("TPSave.log");
+            File.Delete(toolLog);
             int exitCode;
 
             string output = Run(Sample.StartArgs(), "\nFCS0109\nFCS0101\nnew tuning\n", out exitCode);
@@ -25,6 +28,11 @@ namespace SetAllParameter.Tests
             Assert.Contains("Status: Finish", output);
             Assert.Equal("75", Sample.FcsValues("FCS0101")["FIC100.SV"]);
             Assert.Contains("new tuning", File.ReadAllText(Sample.ProjectFile("Audit.log")));
+            for (int i = 0; i < 100 && !(File.Exists(toolLog) && File.ReadAllText(toolLog).EndsWith("\n")); i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.EndsWith("-j MYPJT -s FCS0101", File.ReadAllText(toolLog).Trim());
         }
 
         [Theory]

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib;
 using Xunit;
 
@@ -49,7 +48,8 @@ namespace SetAllParameter.Tests
             Assert.Contains("Number of errors: 3", messages);
 
             string detailLog = Sample.NewestDetailLog();
-            Assert.True(detailLog.IndexOf("FIC100.MODE,AUT") < detailLog.IndexOf("FIC100.SV,50%"));
+            int modeIndex = detailLog.IndexOf("FIC100.MODE,AUT");
+            Assert.InRange(modeIndex, 0, detailLog.IndexOf("FIC100.SV,50%"));
             Assert.Contains("@----- SUCCEED = 8 ERROR = 3 WARNING = 0 ----", detailLog);
             Assert.Contains(",end,USER1,MYPJT", detailLog);
             string audit = File.ReadAllText(Sample.ProjectFile("Audit.log"));
@@ -96,23 +96,6 @@ namespace SetAllParameter.Tests
             Assert.Contains(message, messages);
             Assert.Equal(values, Sample.FcsValues(fcsName));
             Assert.Equal(Status.Finish, Sample.LastStatus);
-        }
-
-        [Fact]
-        public void TpSaveToolIsLaunchedForTheFcssThatWereSet()
-        {
-            string toolLog = Sample.ProjectFile("TPSave.log");
-            File.Delete(toolLog);
-            Sample.Set(null, "FCS0101", "FCS0102");
-
-            Assert.True(LaunchTpSaveToolHandler.GetInstance().NeedStartTpSaveTool);
-            LaunchTpSaveToolHandler.GetInstance().LaunchTpSaveTool(Sample.VpProject);
-
-            for (int i = 0; i < 100 && !(File.Exists(toolLog) && File.ReadAllText(toolLog).EndsWith("\n")); i++)
-            {
-                Thread.Sleep(100);
-            }
-            Assert.EndsWith("-j MYPJT -s FCS0101", File.ReadAllText(toolLog).Trim());
         }
     }
 }

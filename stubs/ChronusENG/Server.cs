@@ -251,7 +251,7 @@ namespace Welbetor.IA.iPCS.ChronusENG.Services
             {
                 string localPath = Path.Combine(this.session.WorkingFolder, urp.RelativePath.Replace('\\', Path.DirectorySeparatorChar));
                 Directory.CreateDirectory(Path.GetDirectoryName(localPath));
-                File.WriteAllText(localPath, string.Concat(this.FileElement(urp).Nodes()));
+                File.WriteAllText(localPath, string.Concat(this.FileElement(urp).Nodes().Select(node => node is XText ? ((XText)node).Value : node.ToString())));
             }
         }
 
