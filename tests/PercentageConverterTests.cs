@@ -7,7 +7,7 @@ namespace SetAllParameter.Tests
     public class PercentageConverterTests
     {
         [Fact]
-        public void PercentageIsNotConvertedForACharacterItemOrATagWithoutRange()
+        public void PercentageIsNotConvertedForACharacterItemATagWithoutRangeOrNoNumber()
         {
             PercentageConverter converter = new PercentageConverter();
             converter.Initialize(Sample.VpProject, "FCS0101");
@@ -18,6 +18,10 @@ namespace SetAllParameter.Tests
             Assert.False(converter.Convert(parameter, out converted));
             parameter.dataType = Misc.FCDBCHR;
             Assert.False(converter.IsPercentage(parameter));
+            Assert.Equal(Misc.SUCCEED, converter.GetRanges(new List<string> { "FIC100" }));
+            parameter = new TuningParameterData { tagName = "FIC100", dataItemName = "SV", dataValue = "5%%", dataType = Misc.FCDBF32, rangeType = "3" };
+            Assert.True(converter.IsPercentage(parameter));
+            Assert.False(converter.Convert(parameter, out converted));
         }
     }
 }

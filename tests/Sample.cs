@@ -23,6 +23,7 @@ namespace SetAllParameter.Tests
         internal static readonly string Root = Path.Combine(Path.GetTempPath(), "SetAllParameterTests-" + Guid.NewGuid().ToString("N"));
         internal static readonly string ProjectFolder = Path.Combine(Root, "CENTUM", "eng", "BKProject", "MYPJT");
         internal static readonly string DetailLogFolder = Path.Combine(Root, "ProgramData", Misc.DETAIL_LOG_FILE_FOLDER);
+        internal static readonly string StopAtStart = "(stop right after the start)";
 
         private static readonly object messageLock = new object();
         private static readonly List<string> messages = new List<string>();
@@ -74,7 +75,8 @@ namespace SetAllParameter.Tests
         }
 
         /// <summary>
-        /// Sets the FCSs and waits for the end of the set; stops it at the first message that holds stopAtMessage.
+        /// Sets the FCSs and waits for the end of the set; stops it at the first message that holds stopAtMessage,
+        /// or right after the start with StopAtStart.
         /// </summary>
         /// <returns>the messages of the set</returns>
         internal static List<string> Set(string stopAtMessage, params string[] fcsNames)
@@ -86,6 +88,10 @@ namespace SetAllParameter.Tests
             stopAt = stopAtMessage;
             setEnded.Reset();
             Assert.Equal(ErrorCode.Successful, Document.Start(fcsNames.ToList(), "tuning of the test"));
+            if (stopAtMessage == StopAtStart)
+            {
+                Document.Stop();
+            }
             Assert.True(setEnded.WaitOne(TimeSpan.FromSeconds(60)));
             lock (messageLock)
             {

@@ -70,6 +70,11 @@ namespace SetAllParameter.Tests
             Assert.DoesNotContain(messages, message => message.StartsWith("Setting FCS0102"));
             Assert.Contains(messages, message => message.StartsWith("Set all parameters stopped."));
             Assert.Contains(",stop,USER1,MYPJT", Sample.NewestDetailLog());
+
+            messages = Sample.Set(Sample.StopAtStart, "FCS0101", "FCS0102");
+
+            Assert.Equal(Status.Cancelled, Sample.LastStatus);
+            Assert.DoesNotContain(messages, message => message.StartsWith("Setting FCS0102"));
         }
 
         [Theory]

@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib;
@@ -8,7 +9,7 @@ namespace SetAllParameter.Tests
     public class TaskRecordWriterTests
     {
         [Fact]
-        public void AtMostTenDetailLogsAreKeptAndTheFdaErrorIsNotAnFcsRecord()
+        public void AtMostTenDetailLogsAreKeptAnOldOneThatCannotBeDeletedIsLeftAndTheFdaErrorIsNotAnFcsRecord()
         {
             Directory.CreateDirectory(Sample.DetailLogFolder);
             for (int i = 1; i <= 12; i++)
@@ -30,6 +31,18 @@ namespace SetAllParameter.Tests
             Assert.Equal(10, logFiles.Length);
             Assert.DoesNotContain(logFiles, path => path.EndsWith("SetAllTP-20200101_000003.log"));
             Assert.Contains("Fail to put log to FDA Audit Trail DB", File.ReadAllText(logFiles.Last()));
+
+            // An old log that may not be deleted (immutable even for root) stays, and the log is still written.
+            Process.Start("chattr", string.Format("+i \"{0}\"", logFiles.First())).WaitForExit();
+            try
+            {
+                Assert.True(writer.WriteToFile());
+            }
+            finally
+            {
+                Process.Start("chattr", string.Format("-i \"{0}\"", logFiles.First())).WaitForExit();
+            }
+            Assert.Equal(11, Directory.GetFiles(Sample.DetailLogFolder, "SetAllTP-*.log").Length);
         }
     }
 }

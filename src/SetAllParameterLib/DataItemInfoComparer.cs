@@ -18,7 +18,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
         public bool Equals(SetAllParameterWrapper.DataItemInfo item1, SetAllParameterWrapper.DataItemInfo item2)
         {
             bool isDuplicated = false;
-            if (item1.tagName.Equals(item2.tagName) && item1.apmPath.Equals(item2.apmPath))
+            if (string.Equals(item1.tagName, item2.tagName) && string.Equals(item1.apmPath, item2.apmPath))
             {
                 isDuplicated = true;
             }

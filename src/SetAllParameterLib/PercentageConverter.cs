@@ -212,7 +212,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
             if (double.TryParse(value, out percentValue) == false)
             {
                 Logger.SetLog(LogType.Error,(uint)(Misc.BKE_PRGID_LIB_PARAMETERALLSET),this.GetType().FullName, string.Format("Cannot convert {0} to float",value));
-                return ret;
+                return false;
             }
 
             double actualData = 0;

@@ -180,6 +180,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
                         this.revisionServiceAccessor = this.serverService.RevisionServiceAccessor;
                         this.propertyHandler = this.revisionServiceAccessor.PropertyHandle;
                         this.vpProjectBrowser = this.browserFactory.GetVPProjectBrowser(vpProjectName);
+                        this.fcsGroupBrowser = null;
                     }
                     else
                     {
@@ -254,7 +255,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
                 returnValue = ErrorCode.Error_Unknown;
             }
 
-            if (returnValue == ErrorCode.Successful || this.fcsStationInfoList != null)
+            if (returnValue == ErrorCode.Successful && this.fcsStationInfoList != null)
             {
                 foreach (var stationInfo in this.fcsStationInfoList)
                 {
@@ -463,7 +464,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
             int totalErrorItemNum = 0;
             List<uint> settingResultList = new List<uint>();
 
-            int times = (dataItemSettingList.Count / Misc.MAX_SEND_ITEM) + 1;
+            int times = (dataItemSettingList.Count + Misc.MAX_SEND_ITEM - 1) / Misc.MAX_SEND_ITEM;
             int transmitTimes = 0;
             double percentage = 0.0;
 
@@ -1012,6 +1013,11 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
                             continue;
                         }
 
+                        if (applicationModuleNode.Meta == null)
+                        {
+                            continue;
+                        }
+
                         Collection<Urp> tmpAPMUrpSet = new Collection<Urp>();
                         tmpAPMUrpSet.Add(alarmAttributeUrp);
                         tmpAPMUrpSet.Add(tuningParameterUrp);
@@ -1020,7 +1026,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
                 }
             }
 
-            return returnValue;
+            return ErrorCode.Successful;
         }
 
         /// <summary>

@@ -317,6 +317,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
             catch (Exception e)
             {
                 Logger.SetExceptionLog(LogType.ERROR, ErrorCode.Successful, GetType().FullName, e);
+                return false;
             }
             finally
             {
@@ -469,7 +470,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
                 {
                     File.Delete(filePath);
                 }
-                catch (IOException)
+                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
                 {
                     deleteFailed = true;
                     failedFiles.Append(" -");

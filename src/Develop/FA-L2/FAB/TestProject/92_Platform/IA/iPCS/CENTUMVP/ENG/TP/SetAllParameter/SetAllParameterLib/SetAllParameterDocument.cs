@@ -116,6 +116,11 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
         public uint Start(List<string> FCSs, string reason) {
             this.reason = reason;
 
+            // Kind up with stoping
+            lock (lockInstance) {
+                this.lockInstance.Locker = false;
+            }
+
             this.NotifyUpdate(this, new UpdateStatusCommand(Status.Running));
             uint retVal = ErrorCode.Successful;
             this.executeThread = new Thread(new ParameterizedThreadStart(this.ExecuteMain));
@@ -143,11 +148,6 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
         #region Execute fuction
         private void ExecuteMain(object para) {
             OutputMessageWriter.GetInstance().Initialize(this.chronusProject, this.vpProject);
-
-            // Kind up with stoping
-            lock (lockInstance) {
-                this.lockInstance.Locker = false;
-            }
 
             List<string> FCSs = para as List<string>;
             TaskRecordWriter.GetInstance().Initialize(this.user, this.vpProject);
