@@ -76,7 +76,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
         private string Log_File_Time_Format = "yyyyMMdd_HHmmss";
         private string Log_File_PreFix = "SetAllTP-";
         private string Log_File_Extension = ".log";
-        private int Max_Log_File_Size = 10;
+        private int Max_Log_File_Count = 10;
         private string Log_File_Time_Regular_Expression = @"^\d{8}" + "_" + @"\d{6}$";
 
         private string Log_Format_Start_Set_Project = "@{0},start,{1},{2}";
@@ -454,7 +454,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
                 }
             }
 
-            if (fileNameList.Count <= Max_Log_File_Size - 1)
+            if (fileNameList.Count <= Max_Log_File_Count - 1)
             {
                 return ErrorCode.Successful;
             }
@@ -462,7 +462,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
             StringBuilder failedFiles = new StringBuilder();
             bool deleteFailed = false;
             fileNameList.Sort();
-            fileNameList.RemoveRange(fileNameList.Count - Max_Log_File_Size + 1, Max_Log_File_Size - 1);
+            fileNameList.RemoveRange(fileNameList.Count - Max_Log_File_Count + 1, Max_Log_File_Count - 1);
             foreach (string fileName in fileNameList)
             {
                 string filePath = Path.Combine(profileFolder, fileName) + Log_File_Extension;

@@ -378,17 +378,17 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
                 Logger.SetLog(LogType.Information, 0, this.GetType().FullName, string.Format("Fail to get Urp set of master APMs in {0}", fcsName));
                 return returnValue;
             }
-            Collection<Urp> capedTmpAPMUrpSet = new Collection<Urp>();
+            Collection<Urp> allAPMUrpSet = new Collection<Urp>();
             foreach (KeyValuePair<ApplicationModuleId, Collection<Urp>> item in masterAPMUrpSet)
             {
                 foreach (Urp urp in item.Value)
                 {
-                    capedTmpAPMUrpSet.Add(urp);
+                    allAPMUrpSet.Add(urp);
                 }
             }
 
             // Get all tuning parameter container of master APMs in this FCS 
-            ITuningParameterContainer tuningParamContainer = this.GetTuningparameterContainer(capedTmpAPMUrpSet);
+            ITuningParameterContainer tuningParamContainer = this.GetTuningparameterContainer(allAPMUrpSet);
             if (tuningParamContainer == null)
             {
                 //[ TAG:CPP2CS_CHANGE_LOGGER ]
@@ -978,17 +978,17 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
                 foreach (IApplicationModuleNode applicationModuleNodeInterface in applicationModuleNodeMap.Values)
                 {
                     ApplicationModuleNode applicationModuleNode = (ApplicationModuleNode)applicationModuleNodeInterface;
-                    IApplicationModuleUrpSet modulerUrpSet = applicationModuleNode.RelatedUrpSet;
-                    if (modulerUrpSet != null)
+                    IApplicationModuleUrpSet moduleUrpSet = applicationModuleNode.RelatedUrpSet;
+                    if (moduleUrpSet != null)
                     {
                         Urp alarmAttributeUrp = null;
                         Urp controlLogicUrp = null;
                         Urp tuningParameterUrp = null;
                         try
                         {
-                            alarmAttributeUrp = modulerUrpSet.AlarmAttribute;
-                            controlLogicUrp = modulerUrpSet.LogicTyp;
-                            tuningParameterUrp = modulerUrpSet.TuningParameter;
+                            alarmAttributeUrp = moduleUrpSet.AlarmAttribute;
+                            controlLogicUrp = moduleUrpSet.LogicTyp;
+                            tuningParameterUrp = moduleUrpSet.TuningParameter;
                         }
                         catch (Exception ex)
                         {

@@ -40,19 +40,19 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                h += value;
+                notifyUpdateHandler += value;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                h -= value;
+                notifyUpdateHandler -= value;
             }
         }
 
         /// <summary>
         /// event handler define
         /// </summary>
-        private DisplayUpdateEventHandler h;
+        private DisplayUpdateEventHandler notifyUpdateHandler;
 
         /// <summary>
         /// sum of item errors with set result caused error.
@@ -114,7 +114,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
                 return false;
 
             eventHaveBinding = true;
-            h += handler;
+            notifyUpdateHandler += handler;
 
             ret = eventHaveBinding;
             return ret;
@@ -304,7 +304,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
                     return false;
                 }
 
-                this.h(this, new UpdateMessageCommand(message));
+                this.notifyUpdateHandler(this, new UpdateMessageCommand(message));
                 
                 return true;
             }
