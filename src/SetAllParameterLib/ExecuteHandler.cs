@@ -437,7 +437,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
 
                 // Update progress
                 readAPMCount++;
-                readAPMPercentage = (double)(readAPMCount / (double)masterAPMUrpSet.Keys.Count);
+                readAPMPercentage = readAPMCount / (double)masterAPMUrpSet.Keys.Count;
                 this.UpdateProgress(fcsList, fcsName, ProgressStatus.Reading, readAPMPercentage);
             }
 
@@ -502,7 +502,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
 
                 // Update progress
                 transmitTimes++;
-                percentage = (double)transmitTimes / (double)times;
+                percentage = (double)transmitTimes / times;
                 this.UpdateProgress(fcsList, fcsName, ProgressStatus.Setting, percentage);
                 i += Misc.MAX_SEND_ITEM;
             }

@@ -92,15 +92,15 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
                 }
                 catch (InvalidOperationException ex)
                 {
-                    Logger.SetExceptionLog(LogType.Error, (uint)Misc.BKE_PRGID_LIB_PARAMETERALLSET, this.GetType().FullName, ex);
+                    Logger.SetExceptionLog(LogType.Error, Misc.BKE_PRGID_LIB_PARAMETERALLSET, this.GetType().FullName, ex);
                 }
                 catch (Win32Exception ex)
                 {
-                    Logger.SetExceptionLog(LogType.Error, (uint)Misc.BKE_PRGID_LIB_PARAMETERALLSET, this.GetType().FullName, ex);
+                    Logger.SetExceptionLog(LogType.Error, Misc.BKE_PRGID_LIB_PARAMETERALLSET, this.GetType().FullName, ex);
                 }
                 catch (FileNotFoundException ex)
                 {
-                    Logger.SetExceptionLog(LogType.Error, (uint)Misc.BKE_PRGID_LIB_PARAMETERALLSET, this.GetType().FullName, ex);
+                    Logger.SetExceptionLog(LogType.Error, Misc.BKE_PRGID_LIB_PARAMETERALLSET, this.GetType().FullName, ex);
                 }
             }
         }

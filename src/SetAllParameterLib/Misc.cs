@@ -237,21 +237,21 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
             }
             catch (System.Security.SecurityException exception)
             {
-                Logger.SetExceptionLog(LogType.Error, (uint)BKE_PRGID_LIB_PARAMETERALLSET, "Misc.GetCentumTopPath()", exception);
+                Logger.SetExceptionLog(LogType.Error, BKE_PRGID_LIB_PARAMETERALLSET, "Misc.GetCentumTopPath()", exception);
             }
             catch (UnauthorizedAccessException exception)
             {
-                Logger.SetExceptionLog(LogType.Error, (uint)BKE_PRGID_LIB_PARAMETERALLSET, "Misc.GetCentumTopPath()", exception);
+                Logger.SetExceptionLog(LogType.Error, BKE_PRGID_LIB_PARAMETERALLSET, "Misc.GetCentumTopPath()", exception);
             }
             catch (Exception exception)
             {
-                Logger.SetExceptionLog(LogType.Error, (uint)BKE_PRGID_LIB_PARAMETERALLSET, "Misc.GetCentumTopPath()", exception);
+                Logger.SetExceptionLog(LogType.Error, BKE_PRGID_LIB_PARAMETERALLSET, "Misc.GetCentumTopPath()", exception);
             }
 
             // 2.Verify result.
             if (string.IsNullOrEmpty(installPath) == true)
             {
-                Logger.SetLog(LogType.Error, (uint)BKE_PRGID_LIB_PARAMETERALLSET, "Misc.GetCentumTopPath()", "Fail to get Centum top path");
+                Logger.SetLog(LogType.Error, BKE_PRGID_LIB_PARAMETERALLSET, "Misc.GetCentumTopPath()", "Fail to get Centum top path");
                 return false;
             }
 

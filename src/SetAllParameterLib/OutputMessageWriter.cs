@@ -108,16 +108,13 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
         /// <param name="handler"></param>
         public bool BindNotifyEvent(DisplayUpdateEventHandler handler)
         {
-            bool ret = false;
-
             if (eventHaveBinding == true)
                 return false;
 
             eventHaveBinding = true;
             notifyUpdateHandler += handler;
 
-            ret = eventHaveBinding;
-            return ret;
+            return eventHaveBinding;
         }
 
         /// <summary>
@@ -299,7 +296,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
                 }
                 catch (Exception ex)
                 {
-                    Logger.SetExceptionLog(LogType.Error, (uint)(Misc.BKE_PRGID_LIB_PARAMETERALLSET), 
+                    Logger.SetExceptionLog(LogType.Error, Misc.BKE_PRGID_LIB_PARAMETERALLSET, 
                                             this.GetType().FullName, ex);
                     return false;
                 }

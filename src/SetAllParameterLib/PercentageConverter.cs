@@ -211,7 +211,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
             actualValue = string.Empty;
             if (double.TryParse(value, out percentValue) == false)
             {
-                Logger.SetLog(LogType.Error,(uint)(Misc.BKE_PRGID_LIB_PARAMETERALLSET),this.GetType().FullName, string.Format("Cannot convert {0} to float",value));
+                Logger.SetLog(LogType.Error,Misc.BKE_PRGID_LIB_PARAMETERALLSET,this.GetType().FullName, string.Format("Cannot convert {0} to float",value));
                 return false;
             }
 
@@ -276,7 +276,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
                         }
                         else
                         {
-                            Logger.SetLog(LogType.Error, (uint)(Misc.BKE_PRGID_LIB_PARAMETERALLSET), 
+                            Logger.SetLog(LogType.Error, Misc.BKE_PRGID_LIB_PARAMETERALLSET, 
                                           this.GetType().FullName, 
                                           string.Format("Cannot get range of tag {0}",tag));
                         }

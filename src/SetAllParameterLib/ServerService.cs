@@ -138,7 +138,6 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
                 throw new ArgumentException("Port Number is invalid");
             }
 
-            string serverName = serverAddress;
             uint portNumber;
             if (!uint.TryParse(port, out portNumber))
             {
@@ -147,7 +146,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib
 
             try
             {
-                ServiceSessionConfiguration serviceSessionConfiguration = new ServiceSessionConfiguration(serverName, portNumber);
+                ServiceSessionConfiguration serviceSessionConfiguration = new ServiceSessionConfiguration(serverAddress, portNumber);
                 ISessionManager sessionManager = new SessionManager(serviceSessionConfiguration, workingFolder);
                 this.serverSession = sessionManager.CreateSession(SessionType.Multi);
                 this.isConnected = true;

@@ -75,7 +75,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
                 throw new InvalidOperationException("Fail to connect Chronus Server");
             }
             uint setFcsListResult = ExecuteHandler.GetInstance().GetFcsList(out this.fcsModels);
-            if (setFcsListResult != (uint)ErrorCode.Successful) {// If failed to get FCS list 
+            if (setFcsListResult != ErrorCode.Successful) {// If failed to get FCS list 
                 ExecuteHandler.GetInstance().Disconnect();
                 throw new InvalidOperationException("Fail to get FCS list");
             }
@@ -129,7 +129,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
             } catch (OutOfMemoryException exc) {
                 this.executeThread = null;
                 retVal = ErrorCode.Error_Thread_Start_Failed;
-                Logger.SetExceptionLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.NORMAL, (uint)0, this.GetType().FullName, exc);
+                Logger.SetExceptionLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.NORMAL, 0, this.GetType().FullName, exc);
             }
             return retVal;
         }
@@ -161,7 +161,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
                 } else {// If VLnet communication failed
                     OutputMessageWriter.GetInstance().AppendOutputMessage(OutputMessageType.InitSettingError, null);
                     OutputMessageWriter.GetInstance().AppendOutputMessage(OutputMessageType.Separator, "");
-                    Logger.SetLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.NORMAL, (UInt32)0, this.GetType().FullName, "VLNet communication failed");
+                    Logger.SetLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.NORMAL, 0, this.GetType().FullName, "VLNet communication failed");
                     TaskRecordWriter.GetInstance().AppendRecord(RecordType.InitSettingError, null);
                 }
             } catch (Exception except) {
@@ -188,7 +188,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
             }
 
             // Clear progress bar
-            Thread.Sleep((int)Misc.WAIT_TIME_PROGRESS);
+            Thread.Sleep(Misc.WAIT_TIME_PROGRESS);
             this.NotifyProgress(FCSs, string.Empty, ProgressStatus.Inital);
             this.NotifyUpdate(this, new UpdateStatusCommand((bCanceledFlag ? Status.Cancelled : Status.Finish)));
         }
@@ -222,7 +222,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
                 TaskRecordWriter.GetInstance().AppendRecord(RecordType.ADServerCommunicationError, "");
                 // Output Eng log
                 EngLogWriter.OutputEngHist(this.vpProject, ENGHistLogType.Process, Misc.BKC_HIST_PHASE_ONLINE_START, "", fcsName, "Canceled. Communication failed with AD Server");
-                Logger.SetLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.FAILURE, (UInt32)0, this.GetType().FullName, string.Format("Error in get AD access permission of {0}", fcsName));
+                Logger.SetLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.FAILURE, 0, this.GetType().FullName, string.Format("Error in get AD access permission of {0}", fcsName));
                 return retVal;
             }
             if (!hasPermission) {
@@ -236,7 +236,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
                 TaskRecordWriter.GetInstance().AppendRecord(RecordType.FCSNoWorking, "");
                 // Output Eng log
                 EngLogWriter.OutputEngHist(this.vpProject, ENGHistLogType.Process, Misc.BKC_HIST_PHASE_ONLINE_START, "", fcsName, "Canceled. Communication failed with FCS");
-                Logger.SetLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.FAILURE, (UInt32)0, this.GetType().FullName, string.Format("{0} is no working", fcsName));
+                Logger.SetLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.FAILURE, 0, this.GetType().FullName, string.Format("{0} is no working", fcsName));
                 return retVal;
             }
 
@@ -258,7 +258,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
                 TaskRecordWriter.GetInstance().AppendRecord(RecordType.ADServerCommunicationError, "");
                 // Output Eng log
                 EngLogWriter.OutputEngHist(this.vpProject, ENGHistLogType.Process, Misc.BKC_HIST_PHASE_ONLINE_START, "", fcsName, "Canceled. Communication failed with AD server");
-                Logger.SetLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.NORMAL, (UInt32)0, this.GetType().FullName, string.Format("Error in ReadTPItems {0}", fcsName));
+                Logger.SetLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.NORMAL, 0, this.GetType().FullName, string.Format("Error in ReadTPItems {0}", fcsName));
             }
             return retVal;
         }
@@ -281,7 +281,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
 
                 // Output combine log
                 OutputMessageWriter.GetInstance().AppendOutputMessage(OutputMessageType.SetFcsStart, fcsName);
-                Logger.SetLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.INFORMATION, (UInt32)0, this.GetType().FullName, string.Format("{0}:{1}:{2}", this.vpProject, fcsName, Misc.BKC_HIST_PHASE_START));
+                Logger.SetLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.INFORMATION, 0, this.GetType().FullName, string.Format("{0}:{1}:{2}", this.vpProject, fcsName, Misc.BKC_HIST_PHASE_START));
                 EngLogWriter.OutputEngHist(this.vpProject, ENGHistLogType.Load, Misc.BKC_HIST_PHASE_START, Misc.BKC_HIST_LOAD_TYPE_ONLINE, fcsName, string.Empty);
 
                 // Read Tp item
@@ -306,7 +306,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
                 TaskRecordWriter.GetInstance().FinalizeFCSRecoreds(fcsName);
 
                 WriteFCSLogToFDALog(fcsName);
-                Logger.SetLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.INFORMATION, (UInt32)0, this.GetType().FullName, string.Format("{0}:{1}:{2}", this.vpProject, fcsName, Misc.BKC_HIST_PHASE_END));
+                Logger.SetLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.INFORMATION, 0, this.GetType().FullName, string.Format("{0}:{1}:{2}", this.vpProject, fcsName, Misc.BKC_HIST_PHASE_END));
                 EngLogWriter.OutputEngHist(this.vpProject, ENGHistLogType.Load, Misc.BKC_HIST_PHASE_END, Misc.BKC_HIST_LOAD_TYPE_ONLINE, fcsName, string.Empty);
                 OutputMessageWriter.GetInstance().AppendOutputMessage(OutputMessageType.Separator, "");
 
@@ -385,7 +385,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
             uint retVal = 0;
 
             retVal = ExecuteHandler.GetInstance().GetFcsAccessRight(fcsName, ref hasRight);
-            if (retVal == (uint)ErrorCode.Successful) {
+            if (retVal == ErrorCode.Successful) {
 
                 // Check project user right
                 if (!hasRight) {
@@ -417,10 +417,9 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
 
         private void WriteLogToDetailLog(bool bCancelFlag) {
 
-            bool result = false;
             // Output detail log
             TaskRecordWriter.GetInstance().Finalize(bCancelFlag);
-            result = TaskRecordWriter.GetInstance().WriteToFile();
+            TaskRecordWriter.GetInstance().WriteToFile();
 
         }
 
@@ -431,7 +430,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
             if (result != Misc.Zero) {
                 TaskRecordWriter.GetInstance().AppendRecord(RecordType.OutputFDALogError, "");
                 OutputMessageWriter.GetInstance().AppendOutputMessage(OutputMessageType.FDAPutLogError, "");
-                Logger.SetLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.NORMAL, (UInt32)0, this.GetType().FullName, "Fail to put log to FDA Audit Trail DB");
+                Logger.SetLog(Welbetor.IA.iPCS.Platform.Infra.Common.LogType.NORMAL, 0, this.GetType().FullName, "Fail to put log to FDA Audit Trail DB");
 
                 // Output Eng log
                 EngLogWriter.OutputEngHist(this.vpProject, ENGHistLogType.Process, Misc.BKC_HIST_PHASE_ONLINE_START, "", stationName, string.Format("Fail to output FDA log for {0}", stationName));
