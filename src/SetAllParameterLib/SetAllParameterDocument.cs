@@ -118,7 +118,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
 
             // Kind up with stoping
             lock (lockInstance) {
-                this.lockInstance.Locker = false;
+                this.lockInstance.StopRequested = false;
             }
 
             this.NotifyUpdate(this, new UpdateStatusCommand(Status.Running));
@@ -138,7 +138,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
 
 
             lock (lockInstance) {
-                this.lockInstance.Locker = true;
+                this.lockInstance.StopRequested = true;
                 this.NotifyUpdate(this, new UpdateStatusCommand(Status.WaitCancel));
             }
 
@@ -270,7 +270,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
 
                 // Check cancel
                 lock (lockInstance) {
-                    if (this.lockInstance.Locker) {
+                    if (this.lockInstance.StopRequested) {
                         bCancelledFlag = true;
                         break;
                     }
@@ -322,29 +322,29 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
 
         private void NotifyProgress(List<string> fcsList, string currentFcs, ProgressStatus status) {
 
-            double i = 0;
-            int j = 0;
+            double progress = 0;
+            int fcsIndex = 0;
             switch (status) {
                 case ProgressStatus.Inital:
-                    i = 0;
+                    progress = 0;
                     break;
                 case ProgressStatus.End:
-                    i = 100;
+                    progress = 100;
                     break;
                 case ProgressStatus.Reading:
-                    j = fcsList.FindIndex(t => t == currentFcs);
-                    i = j * (100.0 / fcsList.Count) + (100.0 / fcsList.Count) * (1.0 / 5);
+                    fcsIndex = fcsList.FindIndex(t => t == currentFcs);
+                    progress = fcsIndex * (100.0 / fcsList.Count) + (100.0 / fcsList.Count) * (1.0 / 5);
                     break;
                 case ProgressStatus.Label:
-                    j = fcsList.FindIndex(t => t == currentFcs);
-                    i = (j + 1) * (100.0 / fcsList.Count);
+                    fcsIndex = fcsList.FindIndex(t => t == currentFcs);
+                    progress = (fcsIndex + 1) * (100.0 / fcsList.Count);
                     break;
                 case ProgressStatus.Setting:
-                    j = fcsList.FindIndex(t => t == currentFcs);
-                    i = (j + 1) * (100.0 / fcsList.Count);
+                    fcsIndex = fcsList.FindIndex(t => t == currentFcs);
+                    progress = (fcsIndex + 1) * (100.0 / fcsList.Count);
                     break;
             }
-            this.NotifyUpdate(this, new UpdateProgressCommand((int)i));
+            this.NotifyUpdate(this, new UpdateProgressCommand((int)progress));
         }
 
         private bool IsStationWorking(string stationName) {
@@ -440,7 +440,7 @@ namespace Welbetor.IA.iPCS.CENTUMVP.ENG.TP.SetAllParameter.SetAllParameterLib {
 
         // Use to avoid literal lock
         class LockObject {
-            public bool Locker;
+            public bool StopRequested;
         }
     }
 }
